@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace brivalio.Tests
+{
+    public class form_tests : work_folder
+    {
+        private Thread ui_thread;
+        private main_Form form;
+
+        // Runs main_Form in its own message loop, as Program.Main does.
+        private void StartForm()
+        {
+            ManualResetEvent shown = new ManualResetEvent(false);
+            ui_thread = new Thread(() =>
+            {
+                form = new main_Form();
+                form.Shown += (s, e) => shown.Set();
+                Application.Run(form);
+            });
+            ui_thread.SetApartmentState(ApartmentState.STA);
+            ui_thread.Start();
+            Assert.True(shown.WaitOne(20000));
+        }
+
+        private T OnForm<T>(Func<T> f)
+        {
+            return (T)form.Invoke(f);
+        }
+
+        private string Status(string label)
+        {
+            return OnForm(() => ((StatusStrip)form.Controls.Find("main_statusStrip", true)[0]).Items[label].Text);
+        }
+
+        private ToolStripMenuItem MenuItem(string menu, string item)
+        {
+            MenuStrip strip = (MenuStrip)form.Controls.Find("main_menuStrip", true)[0];
+            return (ToolStripMenuItem)((ToolStripMenuItem)strip.Items[menu]).DropDownItems[item];
+        }
+
+        // Opens Настройки > Общие..., lets edit change the dialog and closes it with the named button.
+        private void Settings(Action<Form> edit, string button)
+        {
+            form.BeginInvoke((Action)(() => MenuItem("config_toolStripMenuItem", "general_toolStripMenuItem").PerformClick()));
+            Form dialog = null;
+            for (int i = 0; i < 200 && dialog == null; i++)
+            {
+                Thread.Sleep(50);
+                dialog = OnForm(() => Application.OpenForms["config_dialog_Form"]);
+            }
+            Assert.NotNull(dialog);
+            OnForm(() =>
+            {
+                edit(dialog);
+                ((Button)dialog.Controls.Find(button, true)[0]).PerformClick();
+                return true;
+            });
+            Assert.True(OnForm(() => Application.OpenForms["config_dialog_Form"] == null));
+        }
+
+        private static T Find<T>(Form f, string name) where T : Control
+        {
+            return (T)f.Controls.Find(name, true)[0];
+        }
+
+        public override void Dispose()
+        {
+            if (ui_thread != null && ui_thread.IsAlive)
+            {
+                form.BeginInvoke((Action)form.Close);
+                ui_thread.Join(20000);
+            }
+            base.Dispose();
+        }
+
+        [Fact]
+        public void StatusBarShowsThePortsFromConfigXml()
+        {
+            config_manager.Instance().SetConfig(new config { SerialPortName = "/dev/ttyUSB5", TCPPort = 9123 });
+            StartForm();
+            Assert.StartsWith("RENNORIO обновление ПО устройств", OnForm(() => form.Text));
+            Assert.Equal("/dev/ttyUSB5", Status("serial_port_name_toolStripStatusLabel"));
+            Assert.Equal("9123", Status("tcp_port_toolStripStatusLabel"));
+        }
+
+        [Fact]
+        public void SettingsClosedWithYesSaveTheEditedValues()
+        {
+            StartForm();
+            string port_name = null;
+            Settings(dialog =>
+            {
+                ComboBox names = Find<ComboBox>(dialog, "serial_port_name_comboBox");
+                names.SelectedIndex = names.Items.Count - 1;
+                port_name = names.Items[names.SelectedIndex].ToString();
+                Find<ComboBox>(dialog, "serial_port_baudrate_comboBox").SelectedItem = "9600";
+                Find<NumericUpDown>(dialog, "tcp_port_numericUpDown").Value = 9200;
+                Find<NumericUpDown>(dialog, "bytes_per_packet_numericUpDown").Value = 64;
+            }, "ok_button");
+
+            config cfg = config_manager.Instance().GetConfig();
+            Assert.True(File.Exists("config.xml"));
+            Assert.Equal(port_name, cfg.SerialPortName);
+            Assert.Equal(9600, cfg.SerialPortSpeed);
+            Assert.Equal(9200, cfg.TCPPort);
+            Assert.Equal(64, cfg.BytesPerPacket);
+            Assert.Equal(port_name, Status("serial_port_name_toolStripStatusLabel"));
+            Assert.Equal("9200", Status("tcp_port_toolStripStatusLabel"));
+        }
+
+        [Fact]
+        public void SettingsClosedWithNoChangeNothing()
+        {
+            StartForm();
+            Settings(dialog => Find<NumericUpDown>(dialog, "tcp_port_numericUpDown").Value = 9200, "cancel_button");
+            Assert.False(File.Exists("config.xml"));
+            Assert.Equal("9002", Status("tcp_port_toolStripStatusLabel"));
+        }
+
+        [Fact]
+        public void ExitClosesTheWindow()
+        {
+            StartForm();
+            form.BeginInvoke((Action)(() => MenuItem("file_toolStripMenuItem1", "exit_toolStripMenuItem").PerformClick()));
+            Assert.True(ui_thread.Join(20000));
+            Assert.True(form.IsDisposed);
+        }
+    }
+}
