@@ -16,6 +16,7 @@ namespace brivalio
         private List<rennorio_tracker> trackers = new List<rennorio_tracker>();
         private TcpListener server;
         private config cfg;
+        private log_file logFile;
 
         // Информация о возможных подключениях
         public List<string> OnlineInfo
@@ -64,6 +65,7 @@ namespace brivalio
             // A bind failure here escapes the constructor. A serial port failure below is
             // swallowed, and the worker then runs with TCP only.
             server.Start();
+            logFile = new log_file("worker.log");
             try
             {
                 StartSerialPortListener();
@@ -90,6 +92,13 @@ namespace brivalio
                     trackers[i].Dispose();
                 }
                 trackers.Clear();
+            }
+            catch {}
+
+            try
+            {
+                WriteLog("closing...");
+                logFile.Dispose();
             }
             catch {}
 
@@ -162,6 +171,13 @@ namespace brivalio
 
         private void WriteLog(string str)
         {
+            try
+            {
+                logFile.Write(str, true);
+            }
+            catch
+            {
+            }
         }
     }
 }

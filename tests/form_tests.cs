@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -33,33 +34,28 @@ namespace brivalio.Tests
 
         private string Status(string label)
         {
-            return OnForm(() => ((StatusStrip)form.Controls.Find("main_statusStrip", true)[0]).Items[label].Text);
+            return OnForm(() => Find<StatusStrip>(form, "main_statusStrip").Items[label].Text);
         }
 
         private ToolStripMenuItem MenuItem(string menu, string item)
         {
-            MenuStrip strip = (MenuStrip)form.Controls.Find("main_menuStrip", true)[0];
-            return (ToolStripMenuItem)((ToolStripMenuItem)strip.Items[menu]).DropDownItems[item];
+            return (ToolStripMenuItem)((ToolStripMenuItem)Find<MenuStrip>(form, "main_menuStrip").Items[menu]).DropDownItems[item];
         }
 
         // Opens Настройки > Общие..., lets edit change the dialog and closes it with the named button.
         private void Settings(Action<Form> edit, string button)
         {
-            form.BeginInvoke((Action)(() => MenuItem("config_toolStripMenuItem", "general_toolStripMenuItem").PerformClick()));
+            IAsyncResult click = form.BeginInvoke((Action)(() => MenuItem("config_toolStripMenuItem", "general_toolStripMenuItem").PerformClick()));
             Form dialog = null;
-            for (int i = 0; i < 200 && dialog == null; i++)
-            {
-                Thread.Sleep(50);
-                dialog = OnForm(() => Application.OpenForms["config_dialog_Form"]);
-            }
-            Assert.NotNull(dialog);
+            Assert.True(WaitFor(() => (dialog = OnForm(() => Application.OpenForms["config_dialog_Form"])) != null));
             OnForm(() =>
             {
                 edit(dialog);
-                ((Button)dialog.Controls.Find(button, true)[0]).PerformClick();
+                Find<Button>(dialog, button).PerformClick();
                 return true;
             });
-            Assert.True(OnForm(() => Application.OpenForms["config_dialog_Form"] == null));
+            // returns once the menu's handler has run to its end
+            form.EndInvoke(click);
         }
 
         private static T Find<T>(Form f, string name) where T : Control
@@ -128,6 +124,44 @@ namespace brivalio.Tests
             form.BeginInvoke((Action)(() => MenuItem("file_toolStripMenuItem1", "exit_toolStripMenuItem").PerformClick()));
             Assert.True(ui_thread.Join(20000));
             Assert.True(form.IsDisposed);
+        }
+
+        private static bool Accepts(int port)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", port).Close();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        [Fact]
+        public void StartServesTheConfiguredPortAndStopGivesTheControlsBack()
+        {
+            int port = update_tests.FreePort();
+            config_manager.Instance().SetConfig(new config { TCPPort = port });
+            StartForm();
+            Button start = OnForm(() => Find<Button>(form, "start_button"));
+            Button stop = OnForm(() => Find<Button>(form, "stop_button"));
+            ListBox online = OnForm(() => Find<ListBox>(form, "online_device_list_listBox"));
+
+            OnForm(() => { start.PerformClick(); return true; });
+            using (TcpClient client = new TcpClient())
+            {
+                Assert.True(WaitFor(() => { try { client.Connect("127.0.0.1", port); return true; } catch (SocketException) { return false; } }));
+                // a device that has not yet sent its IMEI
+                Assert.True(WaitFor(() => OnForm(() => online.Items.Count == 1 && online.Items[0].ToString() == " (0/0)")));
+                Assert.False(OnForm(() => start.Enabled));
+                Assert.True(OnForm(() => stop.Enabled));
+            }
+
+            OnForm(() => { stop.PerformClick(); return true; });
+            Assert.True(WaitFor(() => OnForm(() => start.Enabled && !stop.Enabled)));
+            Assert.False(Accepts(port));
         }
     }
 }

@@ -27,6 +27,21 @@ namespace brivalio.Tests
             try { Directory.Delete(path, true); } catch { }
         }
 
+        // Polls until done() holds; false after 30 s.
+        public static bool WaitFor(Func<bool> done)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            while (!done())
+            {
+                if (DateTime.Now > deadline)
+                {
+                    return false;
+                }
+                System.Threading.Thread.Sleep(1);
+            }
+            return true;
+        }
+
         // One Intel HEX record: ':' LL AAAA TT data CC, CC making the byte sum 0.
         public static string HexLine(byte type, int address, params byte[] data)
         {
