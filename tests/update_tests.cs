@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -40,23 +42,29 @@ namespace brivalio.Tests
             });
         }
 
-        // The device stand-in, connected over TCP, asking for firmware name.
-        private device Update(config cfg, string name)
+        // Runs the worker while the device stand-in plays its part.
+        private device Update(config cfg, Action<device> play)
         {
             device dev = new device();
             using (worker w = new worker(cfg))
             {
-                Thread t = new Thread(() =>
-                {
-                    using (TcpClient client = new TcpClient("127.0.0.1", cfg.TCPPort))
-                    {
-                        dev.Run(client.GetStream(), true, IMEI, name);
-                    }
-                });
+                Thread t = new Thread(() => play(dev));
                 t.Start();
                 Assert.True(RunUntil(w, () => !t.IsAlive && w.OnlineInfo.Count == 0));
             }
             return dev;
+        }
+
+        // The device stand-in, connected over TCP, asking for firmware name.
+        private device Update(config cfg, string name)
+        {
+            return Update(cfg, dev =>
+            {
+                using (TcpClient client = new TcpClient("127.0.0.1", cfg.TCPPort))
+                {
+                    dev.Run(client.GetStream(), true, IMEI, name);
+                }
+            });
         }
 
         [Fact]
@@ -72,6 +80,30 @@ namespace brivalio.Tests
             Assert.Contains(IMEI + " (1/2)", seen);
             Assert.Contains(File.ReadAllLines(Path.Combine("log", IMEI + ".log")), l => l.EndsWith("writing checksum: FEE8"));
             Assert.Contains(File.ReadAllLines(Path.Combine("log", "worker.log")), l => l.EndsWith("starting..."));
+        }
+
+        [Fact]
+        public void DeviceGetsTheFirmwareAndItsCrcOverASerialPort()
+        {
+            File.WriteAllLines("fw.hex", new[] { HexLine(0, 0, Digits), HexLine(1, 0) });
+            string line = Path.GetFullPath("line"), device_end = Path.GetFullPath("device");
+            using (Process socat = Process.Start("socat", "pty,raw,echo=0,link=" + line + " pty,raw,echo=0,link=" + device_end))
+            {
+                try
+                {
+                    Assert.True(WaitFor(() => File.Exists(line) && File.Exists(device_end)));
+                    using (SerialPort port = device.Open(device_end))
+                    {
+                        device dev = Update(new config { TCPPort = FreePort(), SerialPortName = line }, d => d.Run(port.BaseStream, false, IMEI, "fw"));
+                        Assert.Equal(Digits, dev.Data.ToArray());
+                        Assert.Equal(0xFEE8, dev.CRC);
+                    }
+                }
+                finally
+                {
+                    socat.Kill();
+                }
+            }
         }
 
         [Fact]

@@ -1,11 +1,13 @@
 // Device stand-in: plays a tracker, a device these machines lack, so that brivalio can be tried
 // and tested. Written from the protocol in src/brivalio.cs; it is not the device's firmware.
-//   mono device.exe <host> <port> <imei> <name>
-// connects over TCP, sends "CI", answers "#IM;" and "#FN?;", acknowledges every packet, prints
-// what it got and exits after the end-of-file packet with its CRC.
+//   mono device.exe <host> <port> <imei> <name>   over TCP, sending "CI" first
+//   mono device.exe <serial port> <imei> <name>    on a serial port (a pty needs stubs/modem_lines.so)
+// It answers "#IM;" and "#FN?;", acknowledges every packet, prints what it got and exits after
+// the end-of-file packet with its CRC.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Ports;
 using System.Net.Sockets;
 using System.Text;
 
@@ -20,15 +22,36 @@ namespace brivalio.stubs
         static int Main(string[] args)
         {
             device dev = new device();
-            using (TcpClient client = new TcpClient(args[0], int.Parse(args[1])))
+            if (args.Length == 3)
             {
-                dev.Run(client.GetStream(), true, args[2], args[3]);
+                using (SerialPort port = Open(args[0]))
+                {
+                    dev.Run(port.BaseStream, false, args[1], args[2]);
+                }
+            }
+            else
+            {
+                using (TcpClient client = new TcpClient(args[0], int.Parse(args[1])))
+                {
+                    dev.Run(client.GetStream(), true, args[2], args[3]);
+                }
             }
             Console.WriteLine(string.Join(Environment.NewLine, dev.Packets));
             Console.WriteLine("packets: " + dev.Packets.Count + ", data bytes: " + dev.Data.Count);
             Console.WriteLine("data: " + BitConverter.ToString(dev.Data.ToArray()).Replace('-', ' '));
             Console.WriteLine(dev.CRC < 0 ? "no CRC: the connection ended first" : "CRC: " + dev.CRC.ToString("X4"));
             return dev.CRC < 0 ? 1 : 0;
+        }
+
+        // Opened as the program opens its port: 8 data bits, no parity, one stop bit, DTR and RTS
+        // raised.
+        public static SerialPort Open(string port_name)
+        {
+            SerialPort port = new SerialPort(port_name, 115200, Parity.None, 8, StopBits.One);
+            port.Open();
+            port.DtrEnable = true;
+            port.RtsEnable = true;
+            return port;
         }
 
         // Answers the program until the end-of-file packet or until the link closes.
