@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
@@ -9,21 +11,37 @@ namespace brivalio.Tests
 {
     public class form_tests : work_folder
     {
-        private Thread ui_thread;
+        // Mono's WinForms hands BackgroundWorker results to the first thread that ran a window, so
+        // every test's window runs on this one thread, each in its own Application.Run as
+        // Program.Main does.
+        private static readonly BlockingCollection<Action> ui_work = new BlockingCollection<Action>();
+        private readonly ManualResetEvent closed = new ManualResetEvent(false);
         private main_Form form;
 
-        // Runs main_Form in its own message loop, as Program.Main does.
+        static form_tests()
+        {
+            Thread ui_thread = new Thread(() =>
+            {
+                foreach (Action a in ui_work.GetConsumingEnumerable())
+                {
+                    a();
+                }
+            });
+            ui_thread.IsBackground = true;
+            ui_thread.SetApartmentState(ApartmentState.STA);
+            ui_thread.Start();
+        }
+
         private void StartForm()
         {
             ManualResetEvent shown = new ManualResetEvent(false);
-            ui_thread = new Thread(() =>
+            ui_work.Add(() =>
             {
                 form = new main_Form();
                 form.Shown += (s, e) => shown.Set();
                 Application.Run(form);
+                closed.Set();
             });
-            ui_thread.SetApartmentState(ApartmentState.STA);
-            ui_thread.Start();
             Assert.True(shown.WaitOne(20000));
         }
 
@@ -65,10 +83,10 @@ namespace brivalio.Tests
 
         public override void Dispose()
         {
-            if (ui_thread != null && ui_thread.IsAlive)
+            if (form != null && !closed.WaitOne(0))
             {
                 form.BeginInvoke((Action)form.Close);
-                ui_thread.Join(20000);
+                closed.WaitOne(20000);
             }
             base.Dispose();
         }
@@ -122,7 +140,7 @@ namespace brivalio.Tests
         {
             StartForm();
             form.BeginInvoke((Action)(() => MenuItem("file_toolStripMenuItem1", "exit_toolStripMenuItem").PerformClick()));
-            Assert.True(ui_thread.Join(20000));
+            Assert.True(closed.WaitOne(20000));
             Assert.True(form.IsDisposed);
         }
 
@@ -162,6 +180,28 @@ namespace brivalio.Tests
             OnForm(() => { stop.PerformClick(); return true; });
             Assert.True(WaitFor(() => OnForm(() => start.Enabled && !stop.Enabled)));
             Assert.False(Accepts(port));
+        }
+
+        [Fact]
+        public void StartOnABusyPortEndsInAnErrorMessage()
+        {
+            TcpListener busy = new TcpListener(System.Net.IPAddress.Any, 0);
+            busy.Start();
+            try
+            {
+                config_manager.Instance().SetConfig(new config { TCPPort = ((System.Net.IPEndPoint)busy.LocalEndpoint).Port });
+                StartForm();
+                Button start = OnForm(() => Find<Button>(form, "start_button"));
+                OnForm(() => { start.PerformClick(); return true; });
+                Form message = null;
+                Assert.True(WaitFor(() => (message = OnForm(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Ошибка!"))) != null));
+                OnForm(() => { message.Close(); return true; });
+                Assert.True(WaitFor(() => OnForm(() => start.Enabled)));
+            }
+            finally
+            {
+                busy.Stop();
+            }
         }
     }
 }
