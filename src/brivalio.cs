@@ -279,8 +279,8 @@ namespace brivalio
     {
       try
       {
-        Write("#IM;");
         state = State.readIMEI;
+        Write("#IM;");
       }
       catch
       {
@@ -344,8 +344,8 @@ namespace brivalio
     {
       try
       {
-        Write("#FN?;");
         state = State.readRequestedFirmware;
+        Write("#FN?;");
         WriteLog("asking requested firmware version...");
       }
       catch (Exception ex)
@@ -531,8 +531,8 @@ namespace brivalio
       {
         if (last_packet != null && last_packet.Count > 0)
         {
-          Write(last_packet);
           state = State.readResponseHexData;
+          Write(last_packet);
         }
         else
         {

@@ -63,15 +63,16 @@ namespace brivalio
             // запуск сервера
             server = new TcpListener(IPAddress.Any, cfg.TCPPort);
             // A bind failure here escapes the constructor. A serial port failure below is
-            // swallowed, and the worker then runs with TCP only.
+            // logged, and the worker then runs with TCP only.
             server.Start();
             logFile = new log_file("worker.log");
             try
             {
                 StartSerialPortListener();
             }
-            catch
+            catch (Exception e)
             {
+                WriteLog("StartSerialPortListener() error: " + e.Message);
             }
 
             WriteLog("starting...");
@@ -134,18 +135,17 @@ namespace brivalio
             }
             
             // обработка каждого подключения
-            try
+            for(int i = 0; i < trackers.Count; i++)
             {
-                for(int i = 0; i < trackers.Count; i++)
+                // An exception from one tracker is logged, and the trackers after it still run.
+                try
                 {
-                    // An exception from one tracker ends the loop, so the trackers after it are
-                    // skipped until the next call.
                     trackers[i].Process();
                 }
-            }
-            catch (Exception e)
-            {
-                WriteLog("Process() error: " + e.Message);
+                catch (Exception e)
+                {
+                    WriteLog("Process() error: " + e.Message);
+                }
             }
             
             // окончание работы с подключением - связь "самоликвидируется" и удаляется
