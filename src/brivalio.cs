@@ -494,14 +494,14 @@ namespace brivalio
         // Only type 0 (data) payloads are added to data_to_cs, so the final CRC covers the data
         // bytes in the order they were sent. A packet that is resent after a timeout is not
         // rebuilt here, so its bytes are never counted twice.
-        if (packet[4] == (byte)0)
+        if (packet[4] == 0)
         {
           data_to_cs.AddRange(packet.GetRange(5, data_count));
         }
         // A type 1 record ends the file. Two CRC bytes are appended after its payload, but the
         // length byte at packet[1] still counts only data_count, so the receiver must expect the
         // CRC beyond the stated length.
-        if (packet[4] == (byte)1)
+        if (packet[4] == 1)
         {
           UInt16 cs = crc.CRC16_8005(data_to_cs);
           packet.Add((byte)(cs >> 8));
@@ -691,9 +691,9 @@ namespace brivalio
     {
       try
       {
-        // For example, 10000 ms gives 100000000 ticks. The long literal keeps large millisecond
-        // values from overflowing.
-        timeout_period = timeout_ms * 10000L;
+        // For example, 10000 ms gives 100000000 ticks. Multiplying by a long keeps large
+        // millisecond values from overflowing.
+        timeout_period = timeout_ms * TimeSpan.TicksPerMillisecond;
         Start();
       }
       catch { }

@@ -80,14 +80,14 @@ namespace brivalio
             get { return (int)this.tcp_port_numericUpDown.Value; }
             // NumericUpDown throws ArgumentOutOfRangeException outside 1..65535, and this setter
             // does not catch it.
-            set { this.tcp_port_numericUpDown.Value = (decimal)value; }
+            set { this.tcp_port_numericUpDown.Value = value; }
         }
 
         public int BytesPerPacket
         {
             get { return (int)this.bytes_per_packet_numericUpDown.Value; }
             // Only 1..255 is accepted here. Other values throw ArgumentOutOfRangeException.
-            set { this.bytes_per_packet_numericUpDown.Value = (decimal)value; }
+            set { this.bytes_per_packet_numericUpDown.Value = value; }
         }
 
 
