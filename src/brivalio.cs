@@ -484,10 +484,10 @@ namespace brivalio
             // The record does not fit, so only the bytes up to the limit are taken. For example,
             // with 120 bytes already taken, max 128 and 16 left in the record, 8 are taken and the
             // offset moves to 8, so the next packet starts mid-record at Address+8.
-            int add_data_count2 = add_data_count - (new_data_count - max_bytes_per_packet);
-            packet.AddRange(next_hex_string.Data.GetRange(hex_string_offset, add_data_count2));
-            hex_string_offset += add_data_count2;
-            data_count += add_data_count2;
+            int fit_data_count = add_data_count - (new_data_count - max_bytes_per_packet);
+            packet.AddRange(next_hex_string.Data.GetRange(hex_string_offset, fit_data_count));
+            hex_string_offset += fit_data_count;
+            data_count += fit_data_count;
             break;
           }
         }
@@ -727,16 +727,16 @@ namespace brivalio
         {
           throw new Exception();
         }
-        bool tmp_flag = false;
+        bool speed_listed = false;
         for (int i = 0; i < SerialPortSpeed_list.Length; i++)
         {
           if (SerialPortSpeed == SerialPortSpeed_list[i])
           {
-            tmp_flag = true;
+            speed_listed = true;
             break;
           }
         }
-        if (!tmp_flag)
+        if (!speed_listed)
         {
           throw new Exception();
         }
